@@ -35,9 +35,9 @@ namespace usb_api
             return packet;
         }
 
-        private uint ReadBlocks(byte command, uint address, byte[] data, int start)
+        private uint ReadBlocks(byte command, uint address, byte[] data)
         {
-            for (int i = start; i < data.Length; i += READ_BLOCK)
+            for (int i = 0; i < data.Length; i += READ_BLOCK)
             {
                 int count = Math.Min(READ_BLOCK, data.Length - i);
                 byte[] answer = new byte[HEADER + count];
@@ -63,10 +63,10 @@ namespace usb_api
 
         public uint Read(ref VirtualPIC pic)
         {
-            uint result = ReadBlocks(READ_FLASH, 0x000000, pic.ProgramMemory, 0);
-            if (result == 1) result = ReadBlocks(READ_FLASH, 0x200000, pic.IDlocs, 0);
-            if (result == 1) result = ReadBlocks(READ_CONFIG, 0x300000, pic.ConfigWords, 0);
-            if (result == 1) result = ReadBlocks(READ_EEDATA, 0x000000, pic.EEPROM, 0);
+            uint result = ReadBlocks(READ_FLASH, 0x000000, pic.ProgramMemory);
+            if (result == 1) result = ReadBlocks(READ_FLASH, 0x200000, pic.IDlocs);
+            if (result == 1) result = ReadBlocks(READ_CONFIG, 0x300000, pic.ConfigWords);
+            if (result == 1) result = ReadBlocks(READ_EEDATA, 0x000000, pic.EEPROM);
             return result;
         }
 
