@@ -80,7 +80,7 @@ namespace USBBL
             if (dialog.ShowDialog() == DialogResult.OK)
             {
                 hexint = new HexInterpreter(dialog.FileName);
-                VirtualPIC newvpic = vpic;
+                VirtualPIC newvpic = vpic.Clone();
 
                 //Only output the selected programming types
                 if (!checkBoxEEPROM.Checked) newvpic.EEPROM = null;
@@ -166,7 +166,7 @@ namespace USBBL
                 BackgroundWorker bw = new BackgroundWorker();
                 bw.DoWork += new DoWorkEventHandler(bw_Write);
                 bw.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bw_WriteCompleted);
-                VirtualPIC newvpic = vpic;
+                VirtualPIC newvpic = vpic.Clone();
 
                 //Only output the selected programming types
                 if (!checkBoxEEPROM.Checked) newvpic.EEPROM = null;
@@ -189,6 +189,7 @@ namespace USBBL
             {
                 e.Result = "Write Failed";
                 Exception error = new Exception( "Write Error, Code: " + result.ToString());
+                MessageBox.Show(error.Message);
             }
         }
 

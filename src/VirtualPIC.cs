@@ -28,6 +28,12 @@ namespace HEXReader
             return data;
         }
 
+        // A copy whose parts can be set to null without touching this image.
+        public VirtualPIC Clone()
+        {
+            return (VirtualPIC)MemberwiseClone();
+        }
+
         // Each part with the address that HEX files give its first byte.
         internal (string Name, uint Address, byte[] Data)[] Parts()
         {

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using HEXReader;
 using usb_api;
@@ -117,6 +118,17 @@ namespace USBBL.Tests
             Assert.Equal(pic.IDlocs, read.IDlocs);
             Assert.Equal(pic.ConfigWords, read.ConfigWords);
             Assert.Equal(pic.EEPROM, read.EEPROM);
+
+            // Writing with EEPROM unticked leaves it in the form's image.
+            Open(Image);
+            Call("buttonWrite_Click", null, EventArgs.Empty);
+            for (int i = 0; i < 500 && Get<Label>("labelStatus").Text == "Writing..."; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            Assert.Equal("Write Complete", Get<Label>("labelStatus").Text);
+            Assert.NotNull(Get<VirtualPIC>("vpic").EEPROM);
         }
 
         [Fact]
