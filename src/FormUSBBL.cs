@@ -188,8 +188,7 @@ namespace USBBL
             else
             {
                 e.Result = "Write Failed";
-                Exception error = new Exception( "Write Error, Code: " + result.ToString());
-                MessageBox.Show(error.Message);
+                MessageBox.Show("Write Error, Code: " + result.ToString());
             }
         }
 
